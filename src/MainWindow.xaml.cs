@@ -238,6 +238,16 @@ public partial class MainWindow : Window
         }
     }
 
+    /// <summary>
+    /// Refuses typed text that holds a character Windows does not allow in a file name.
+    /// </summary>
+    private void DescriptionComboBox_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+    {
+        // For example "Beach: day 1" can't be typed past "Beach", and pasted text is caught by
+        // ValidateDescription at Start.
+        e.Handled = e.Text.IndexOfAny(PhotoNaming.ForbiddenCharacters) >= 0;
+    }
+
     private async void ReadButton_Click(object sender, RoutedEventArgs e)
     {
         string directory = SourceDirectoryComboBox.Text;
@@ -372,7 +382,7 @@ public partial class MainWindow : Window
             // This scrolls to the last item and not the new one, because InsertSorted may place
             // the new item earlier in the list.
             FilesListBox.ScrollIntoView(_results[^1]);
-            await Dispatcher.Yield(System.Windows.Threading.DispatcherPriority.Background);
+            await System.Windows.Threading.Dispatcher.Yield(System.Windows.Threading.DispatcherPriority.Background);
         });
 
         SetBusy(false);
