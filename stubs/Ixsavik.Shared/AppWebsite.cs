@@ -9,7 +9,7 @@ public static class AppWebsite
     /// <summary>
     /// The environment variable that holds the base address of the website.
     /// </summary>
-    public const string BaseUrlVariable = "APP_WEBSITE_URL";
+    private const string BaseUrlVariable = "APP_WEBSITE_URL";
 
     /// <summary>
     /// For example "Photo Releaser" gives http://localhost:8000/photo-releaser/ when the variable is unset.
