@@ -25,7 +25,7 @@ public sealed record WindowPosition(double Left, double Top, double Width, doubl
     public void ApplyTo(Window window)
     {
         Rect screen = new(SystemParameters.VirtualScreenLeft, SystemParameters.VirtualScreenTop, SystemParameters.VirtualScreenWidth, SystemParameters.VirtualScreenHeight);
-        if (Width > 0 && Height > 0 && screen.Contains(new Rect(Left, Top, Width, Height)))
+        if (screen.Contains(new Rect(Left, Top, Width, Height)))
         {
             window.WindowStartupLocation = WindowStartupLocation.Manual;
             window.Left = Left;

@@ -1,4 +1,3 @@
-using PhotoReleaser;
 using Xunit;
 
 namespace PhotoReleaser.Tests;

@@ -1,5 +1,4 @@
 using Ixsavik.Shared;
-using PhotoReleaser;
 using Xunit;
 
 namespace PhotoReleaser.Tests;
