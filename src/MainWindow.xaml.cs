@@ -274,6 +274,14 @@ public partial class MainWindow : Window
             // the UI thread, so the status text can be set in the callback.
             _files = await Task.Run(() => ReadFiles(directory, progress));
         }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            // For example the camera is unplugged, or a file is removed, while the folder is read.
+            // The file list stays empty, so nothing half read can be renamed.
+            StatusText.Text = string.Empty;
+            MessageBox.Show("The input directory could not be read.\n" + ex.Message, App.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+            return;
+        }
         finally
         {
             SetBusy(false);
