@@ -20,6 +20,7 @@ public partial class MainWindow : Window
     private const int MaxDirectoryHistory = 10;
     private const int MaxDescriptionHistory = 20;
     private const int MaxDescriptionLength = 50;
+    private const int ReadProgressInterval = 10;
     private const int GwlStyle = -16;
     /// <summary>
     /// WS_MAXIMIZEBOX is cleared from the GWL_STYLE value in OnSourceInitialized.
@@ -322,7 +323,7 @@ public partial class MainWindow : Window
             result.Add(new PhotoFile(path, PhotoDates.GetDateTaken(path)));
             // A report is sent every 10 files, for example at 10, 20 and 30. The last count is not
             // reported unless it is a multiple of 10.
-            if (result.Count % MaxDirectoryHistory == 0)
+            if (result.Count % ReadProgressInterval == 0)
             {
                 progress.Report(result.Count);
             }
